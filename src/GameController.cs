@@ -644,21 +644,16 @@ public class GameController : MonoBehaviour
         // Resets the round count and the scores. Roles stay as the last round left them.
         CurrentRound = 1;
 
-        if (PlayerOneRole == Constants.PlayerRole.Seeker)
+        // The controllers the players carry now are destroyed; the ones of their roles are added below.
+        if (PlayerOneRole == Constants.PlayerRole.Hider)
         {
             Destroy(PlayerOneObject.GetComponent<HiderController>());
             Destroy(PlayerTwoObject.GetComponent<SeekerController>());
-
-            PlayerOneObject.AddComponent<SeekerController>();
-            PlayerTwoObject.AddComponent<HiderController>();
         }
         else
         {
             Destroy(PlayerOneObject.GetComponent<SeekerController>());
             Destroy(PlayerTwoObject.GetComponent<HiderController>());
-
-            PlayerOneObject.AddComponent<HiderController>();
-            PlayerTwoObject.AddComponent<SeekerController>();
         }
 
         _PlayerOneScore = 0;
