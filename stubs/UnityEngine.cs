@@ -165,7 +165,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static float time { get; internal set; }
     }
 
     /// <summary>The host sets the axes, buttons and joysticks; the game reads them.</summary>
@@ -235,7 +234,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             Input.Reset();
             Time.timeScale = 1f;
-            Time.time = 0f;
             loading = true;
             try { build(); }
             finally { loading = false; }
@@ -251,7 +249,6 @@ namespace UnityEngine
             {
                 Time.unscaledDeltaTime = seconds;
                 Time.deltaTime = seconds * Time.timeScale;
-                Time.time += Time.deltaTime;
                 var behaviours = GameObject.all.SelectMany(g => g.components.OfType<Behaviour>()).ToList();
                 bool Live(Behaviour b) => b.enabled && !b.destroyed && b.gameObject.activeInHierarchy;
                 foreach (var b in behaviours.OfType<MonoBehaviour>())
