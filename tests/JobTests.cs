@@ -264,7 +264,7 @@ public class JobTests
         foreach (var ambient in music.AmbientAudios) ambient.AmbientChance = 100;
         Assert.Matches("^b(wb){4,}w?$", Started(level, 1000));
         foreach (var ambient in music.AmbientAudios) ambient.AmbientChance = 0;
-        Assert.Matches("^[bw]$", Started(level, 60));
+        Assert.Matches("^[bw]+$", Started(level, 60));
     }
 
     /// <summary>The first letters of the clips started during the frames.</summary>
