@@ -214,6 +214,14 @@ public class Level
         return ambient;
     }
 
+    /// <summary>The keys the commands hold, each an input axis and its value.</summary>
+    private static readonly Dictionary<string, (string, float)> _Axes = new Dictionary<string, (string, float)>
+    {
+        ["left"] = ("Horizontal", -1), ["right"] = ("Horizontal", 1), ["up"] = ("Vertical", 1), ["down"] = ("Vertical", -1),
+        ["pad-left"] = ("Controller D-Pad X", -1), ["pad-right"] = ("Controller D-Pad X", 1),
+        ["pad-up"] = ("Controller D-Pad Y", 1), ["pad-down"] = ("Controller D-Pad Y", -1),
+    };
+
     public void Frames(int count)
     {
         for (int i = 0; i < count; i++) Engine.Frame(FrameSeconds);
@@ -226,18 +234,12 @@ public class Level
         if (words.Length == 0 || words.Length > 2) return false;
         int count = 1;
         if (words.Length == 2 && words[0] != "press" && words[0] != "controller" && (!int.TryParse(words[1], out count) || count < 0)) return false;
-        var axes = new Dictionary<string, (string, float)>
-        {
-            ["left"] = ("Horizontal", -1), ["right"] = ("Horizontal", 1), ["up"] = ("Vertical", 1), ["down"] = ("Vertical", -1),
-            ["pad-left"] = ("Controller D-Pad X", -1), ["pad-right"] = ("Controller D-Pad X", 1),
-            ["pad-up"] = ("Controller D-Pad Y", 1), ["pad-down"] = ("Controller D-Pad Y", -1),
-        };
         var keys = words[0].Split('+');
-        if (keys.All(axes.ContainsKey))
+        if (keys.All(_Axes.ContainsKey))
         {
-            foreach (var key in keys) Input.SetAxis(axes[key].Item1, axes[key].Item2);
+            foreach (var key in keys) Input.SetAxis(_Axes[key].Item1, _Axes[key].Item2);
             Frames(count);
-            foreach (var key in keys) Input.SetAxis(axes[key].Item1, 0);
+            foreach (var key in keys) Input.SetAxis(_Axes[key].Item1, 0);
             return true;
         }
         switch (words[0])
