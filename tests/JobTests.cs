@@ -82,8 +82,14 @@ public class JobTests
         Assert.Contains("footsteps-stone", Sounds());
         Play(level, "right 130");
         Assert.Contains("footsteps-wood", Sounds());
-        Play(level, "wait 30");
-        Assert.Equal("music", Sounds());
+        AudioSource Fresh() => UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.isPlaying && s.clip.name == "footsteps-wood" && s.time < 0.1f);
+        while (Fresh() == null) Play(level, "right 1");
+        var footsteps = Fresh();
+        Play(level, "wait 3");
+        Assert.True(footsteps.isPlaying && footsteps.volume < 1f);
+        Play(level, "wait 25");
+        // An ambient sound may start by now; no footsteps may still play.
+        Assert.DoesNotContain("footsteps", Sounds());
     }
 
     [Fact]
