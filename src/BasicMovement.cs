@@ -29,8 +29,8 @@ public class BasicMovement : MonoBehaviour
 
     private void PlayMovementAnimation(Vector2 moveVector) {
         if(moveVector.x == 0 && moveVector.y == 0){
-            // Layer -1 with time 0 restarts Idle from its first frame on every call.
-            animator.Play("Idle", -1, 0);    
+            // Idle goes on where it is; Play restarts it only when another state was playing.
+            animator.Play("Idle");    
         }
         else if(moveVector.x < -0.01f) { 
             animator.Play("WalkLeft");
@@ -72,9 +72,9 @@ public class BasicMovement : MonoBehaviour
 
             if (_XInput != 0 || _YInput != 0) {
                 Vector2 movementDirection = new Vector2(_XInput, _YInput);
-                // Each frame moves SpeedMultiplier * fixedDeltaTime units, e.g. 2 * 0.02 = 0.04,
-                // independent of the real frame time.
-                Vector2 movement = new Vector2(transform.position.x + (movementDirection.x * SpeedMultiplier * Time.fixedDeltaTime), transform.position.y + (movementDirection.y * SpeedMultiplier * Time.fixedDeltaTime));
+                // Each frame moves SpeedMultiplier * deltaTime units, e.g. 2 * 0.02 = 0.04, so the
+                // speed is SpeedMultiplier units a second at any frame rate.
+                Vector2 movement = new Vector2(transform.position.x + (movementDirection.x * SpeedMultiplier * Time.deltaTime), transform.position.y + (movementDirection.y * SpeedMultiplier * Time.deltaTime));
                 _Body.MovePosition(movement);
                 PlayMovementAnimation(movementDirection);
 

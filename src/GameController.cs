@@ -697,7 +697,7 @@ public class GameController : MonoBehaviour
             for (int y = hidables.cellBounds.yMin; y < hidables.cellBounds.yMax; y++)
             {
                 // Object is created at the center of the tile (0.365 unity scale) in y axis
-                var localPlace = new Vector3Int(x, y, (int)hidables.transform.position.y);
+                var localPlace = new Vector3Int(x, y, hidables.cellBounds.zMin);
                 var place = hidables.CellToWorld(localPlace) + new Vector3(0, 0.365f, 0);
 
                 if (hidables.HasTile(localPlace))

@@ -21,7 +21,7 @@ namespace UnityEngine.Tilemaps
         public BoundsInt cellBounds => _Tiles.Count == 0 ? new BoundsInt() : new BoundsInt
         {
             xMin = _Tiles.Keys.Min(c => c.x), xMax = _Tiles.Keys.Max(c => c.x) + 1,
-            yMin = _Tiles.Keys.Min(c => c.y), yMax = _Tiles.Keys.Max(c => c.y) + 1,
+            yMin = _Tiles.Keys.Min(c => c.y), yMax = _Tiles.Keys.Max(c => c.y) + 1, zMin = _Tiles.Keys.Min(c => c.z),
         };
 
         public void SetTile(Vector3Int position, TileBase tile)

@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public struct BoundsInt
     {
-        public int xMin, xMax, yMin, yMax;
+        public int xMin, xMax, yMin, yMax, zMin;
     }
 
     public struct Color

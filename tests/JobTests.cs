@@ -71,6 +71,12 @@ public class JobTests
         Assert.Equal("Idle", level.PlayerOne.GetComponent<Animator>().state);
         Assert.Equal(-1.2f, player.position.x, 3);
         Assert.Equal(0f, player.position.y, 3);
+        // At twice the frame rate, 0.2 s of walking still covers 2 units a second.
+        Input.SetAxis("Horizontal", 1);
+        for (int i = 0; i < 20; i++) Engine.Frame(0.01f);
+        Input.SetAxis("Horizontal", 0);
+        Play(level, "wait");
+        Assert.Equal(-0.8f, player.position.x, 3);
     }
 
     [Fact]
