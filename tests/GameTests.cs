@@ -9,8 +9,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/jobs.md, played through the example's level and commands, then the rules the jobs rest on.
-public class JobTests
+// What the players do, played through the example's level and commands, then the rules that play rests on.
+public class GameTests
 {
     private static Level Play(Level level, params string[] commands)
     {
