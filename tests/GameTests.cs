@@ -309,12 +309,12 @@ public class GameTests
                 Level.Serialize(sorter, "_SortingOrigin", origin);
                 Level.Serialize(sorter, "_SortingAxis", axis);
             });
-            Engine.Frame(0.02f);
+            Engine.Frame(Level.FrameSeconds);
             Assert.Equal(expected, sorter.GetComponent<SpriteRenderer>().sortingOrder);
             sorter.transform.position = new Vector3(-20f, -20f, 0);
-            Engine.Frame(0.02f);
+            Engine.Frame(Level.FrameSeconds);
             Assert.Equal(expected, sorter.GetComponent<SpriteRenderer>().sortingOrder);
-            for (int frame = 0; frame < 5; frame++) Engine.Frame(0.02f);
+            for (int frame = 0; frame < 5; frame++) Engine.Frame(Level.FrameSeconds);
             Assert.NotEqual(expected, sorter.GetComponent<SpriteRenderer>().sortingOrder);
         }
     }
