@@ -146,7 +146,7 @@ public class Level
     public static void Serialize(object component, string field, object value) =>
         component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
 
-    private static Sprite Art(string name)
+    public static Sprite Art(string name)
     {
         var sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
         sprite.name = name;

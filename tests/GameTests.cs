@@ -304,7 +304,7 @@ public class GameTests
             {
                 var thing = new GameObject("Thing");
                 thing.transform.position = new Vector3(2f, -3.5f, 0);
-                thing.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
+                thing.AddComponent<SpriteRenderer>().sprite = Level.Art("Thing");
                 sorter = thing.AddComponent<DepthSorter>();
                 Level.Serialize(sorter, "_SortingOrigin", origin);
                 Level.Serialize(sorter, "_SortingAxis", axis);
